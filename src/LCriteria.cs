@@ -102,7 +102,7 @@ namespace Calbelia.Pen.RuleManager
 		/// <summary>
 		/// An empty pattern in the Contains, DoesNotContain, StartsWith and EndsWith modes always
 		/// passes, even against an empty field. A non-empty pattern never passes against an empty
-		/// field, even for DoesNotContain.
+		/// field, except for DoesNotContain.
 		/// </summary>
 		private bool CheckString(string str1, RuleConst.MatchingEnum matching, string str2)
 		{
@@ -127,7 +127,7 @@ namespace Calbelia.Pen.RuleManager
 					if (str2 == "")
 						retCode = true;
 					else
-						if ((str1 != "") && (str1.IndexOf(str2) < 0))
+						if ((str1 == "") || (str1.IndexOf(str2) < 0))
 						retCode = true;
 					break;
                 case RuleConst.MatchingEnum.StartsWith:
@@ -143,15 +143,19 @@ namespace Calbelia.Pen.RuleManager
 					if (str1 == str2)
 						retCode = true;
 					break;
-				// IsNot, IsNotEmpty, Before and After leave the result false, so a condition set
-				// to any of them never matches.
+				// Before and After leave the result false, so a condition set to either of them
+				// never matches.
 				case RuleConst.MatchingEnum.IsNot:
+					if (str1 != str2)
+						retCode = true;
 					break;
 				case RuleConst.MatchingEnum.IsEmpty:
 					if (str1 == "")
 						retCode = true;
 					break;
 				case RuleConst.MatchingEnum.IsNotEmpty:
+					if (str1 != "")
+						retCode = true;
 					break;
 				case RuleConst.MatchingEnum.Before:
 					break;

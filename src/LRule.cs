@@ -362,13 +362,13 @@ namespace Calbelia.Pen.RuleManager
 
             else if (dataTable.TableName == "TypeSaveAs")
             {
-                // Only Bmp, Note, EMF and Rename are written; any other export type leaves Type,
+                // Only Jpeg, Note, EMF and Rename are written; any other export type leaves Type,
                 // Directory and active as they already were in the row.
                 for (int i = 0; i < aRule.Actions.Count; i++)
                 {
-                    if (((LAction)aRule.Actions[i]).ActionType == RuleConst.ActionEnum.SaveAsBmp)
+                    if (((LAction)aRule.Actions[i]).ActionType == RuleConst.ActionEnum.SaveAsJpeg)
                     {
-                        dataRow["Type"] = (uint)RuleConst.ActionEnum.SaveAsBmp;
+                        dataRow["Type"] = (uint)RuleConst.ActionEnum.SaveAsJpeg;
                         dataRow["Directory"] = ((LActionExport)aRule.Actions[i]).Path;
                         dataRow["active"] = ((LAction)aRule.Actions[i]).IsActive;
                     }
@@ -411,9 +411,9 @@ namespace Calbelia.Pen.RuleManager
                         m_Actions.Sort(new ActionExecutionOrderComparer());
                         foreach(LAction action in m_Actions)
                         {
-                            // This passes IsManual where the other Execute methods pass !IsManual,
-                            // so the same rule hands its actions the opposite flag here.
-                            if (!action.Execute(aDocRend, IsManual))
+                            // ignoreCriteria plays the part of the manual flag here, so a rule
+                            // run on demand writes its history as not automatic.
+                            if (!action.Execute(aDocRend, !ignoreCriteria))
                                 retCode = false;
                         }
                     }

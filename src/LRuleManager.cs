@@ -228,6 +228,7 @@ namespace Calbelia.Pen.RuleManager
                 Directory.CreateDirectory(fi.Directory.FullName);
                 FileInfo fiSrc = new FileInfo(RuleConst.SourceRulesXmlFilePath);
                 fiSrc.CopyTo(fi.FullName);
+                fi.Refresh();
                 // Clearing every attribute and then toggling Archive leaves Archive as the only
                 // flag, so a read-only source copy can still be written later.
                 fi.Attributes &= 0;
@@ -254,6 +255,7 @@ namespace Calbelia.Pen.RuleManager
                 Directory.CreateDirectory(fi.Directory.FullName);
                 FileInfo fiSrc = new FileInfo(RuleConst.SourceRulesXmlFilePath);
                 fiSrc.CopyTo(fi.FullName);
+                fi.Refresh();
                 fi.Attributes &= 0;
                 fi.Attributes ^= FileAttributes.Archive;
             }
@@ -264,6 +266,10 @@ namespace Calbelia.Pen.RuleManager
 
 		public static void ManageRulesFiles()
 		{
+			if (IsFirstLaunch)
+			{
+				CustomizeRulesFile(); //initialization
+			}
 		}
 
 		/// <summary>
@@ -308,6 +314,7 @@ namespace Calbelia.Pen.RuleManager
             Directory.CreateDirectory(fi.Directory.FullName);
             fiSrc = new FileInfo(RuleConst.SourceRulesXmlFilePath);
 			fiSrc.CopyTo(fi.FullName);
+			fi.Refresh();
 
 			fi.Attributes &= ~ FileAttributes.ReadOnly; 
 			fi.Attributes ^= FileAttributes.Normal; 

@@ -1,0 +1,24 @@
+using System.IO;
+using System.Diagnostics;
+
+namespace Calbelia.Pen.Utils
+{
+	/// <summary>
+	/// Starts the pen's other programs, which are installed beside this library.
+	/// </summary>
+	public sealed class AppHelper
+	{
+		private AppHelper() {}
+
+		/// <summary>The folder this library was loaded from.</summary>
+		internal static string LibraryFolder
+		{
+			get { return Path.GetDirectoryName(typeof(AppHelper).Assembly.Location); }
+		}
+
+		public static void LaunchApp(string exe, string args)
+		{
+			Process.Start(Path.Combine(LibraryFolder, exe), args);
+		}
+	}
+}
