@@ -51,7 +51,7 @@ namespace Calbelia.Pen.RuleManagerExample
 				doc.FileName, tags.To, tags.Subject, tags.Activity, tags.Done);
 			foreach (LHistoryAction action in doc.History.Actions)
 			{
-				Console.WriteLine("  {0:u} {1} {2} {3}", action.Date, (uint)action.Action, action.Status,
+				Console.WriteLine("  {0:u} {1} {2} {3}", action.Date, action.Action, action.Status,
 					action.IsAuto ? "automatic" : "manual");
 			}
 		}

@@ -55,7 +55,6 @@ namespace Calbelia.Pen.RuleManager
 			//
 			// m_okButton
 			//
-			this.m_okButton.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.m_okButton.Location = new System.Drawing.Point(277, 96);
 			this.m_okButton.Name = "m_okButton";
 			this.m_okButton.Size = new System.Drawing.Size(75, 23);

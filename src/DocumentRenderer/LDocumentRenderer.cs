@@ -114,9 +114,6 @@ namespace Calbelia.Pen.DocumentRenderer
 				w.Write(size.Height);
 				w.Write(size.Width * 254 / 960);             // and in millimetres at 96 dpi
 				w.Write(size.Height * 254 / 960);
-				w.Write(0);                                  // no pixel format
-				w.Write(0);
-				w.Write(0);                                  // no OpenGL
 
 				foreach (PointF[] stroke in m_Document.Strokes)
 				{

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Diagnostics;
 
@@ -10,10 +11,10 @@ namespace Calbelia.Pen.Utils
 	{
 		private AppHelper() {}
 
-		/// <summary>The folder this library was loaded from.</summary>
+		/// <summary>The folder this library is installed in, also when the host shadow-copies it.</summary>
 		internal static string LibraryFolder
 		{
-			get { return Path.GetDirectoryName(typeof(AppHelper).Assembly.Location); }
+			get { return Path.GetDirectoryName(new Uri(typeof(AppHelper).Assembly.CodeBase).LocalPath); }
 		}
 
 		public static void LaunchApp(string exe, string args)
