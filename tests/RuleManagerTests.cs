@@ -195,10 +195,10 @@ namespace Calbelia.Pen.RuleManager.Tests
 			LDocumentRenderer page = Page();
 			LRule rule = Rule(null, new LActionExportJpeg(true, Out));
 
-#pragma warning disable 618
+#pragma warning disable 612
 			Assert.True(rule.Execute(page, false));
 			Assert.True(rule.Execute(page, true));
-#pragma warning restore 618
+#pragma warning restore 612
 
 			Assert.Equal(new[] { true, false }, History(page.Document.FileName).Select(a => a.IsAuto));
 		}
