@@ -11,8 +11,6 @@ namespace Calbelia.Pen.RuleManager.Tests
 {
 	public class ActionTests : TestBase
 	{
-		private string Out { get { return Path.Combine(Folder, "out"); } }
-
 		[Fact]
 		public void SetRecipient_SavesItInThePage()
 		{

@@ -15,8 +15,6 @@ namespace Calbelia.Pen.RuleManager.Tests
 {
 	public class RuleManagerTests : TestBase
 	{
-		private string Out { get { return Path.Combine(Folder, "out"); } }
-
 		private LRule Rule(LDocumentRenderer page, params LAction[] actions)
 		{
 			LRule rule = new LRule();

@@ -24,6 +24,9 @@ namespace Calbelia.Pen.RuleManager.Tests
 	{
 		protected readonly string Folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
 
+		/// <summary>The folder the tests export into.</summary>
+		protected string Out { get { return Path.Combine(Folder, "out"); } }
+
 		protected TestBase()
 		{
 			Registry.CurrentUser.DeleteSubKeyTree(@"Software\Calbelia", false);
