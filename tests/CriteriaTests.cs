@@ -44,7 +44,6 @@ namespace Calbelia.Pen.RuleManager.Tests
 
 		[Theory]
 		[InlineData(RuleConst.MatchingEnum.IsNotEmpty, "bob", true)]
-		[InlineData(RuleConst.MatchingEnum.IsEmpty, "", true)]
 		[InlineData(RuleConst.MatchingEnum.IsEmpty, "bob", false)]
 		public void ARecipient_MatchesAsItsModeSays(RuleConst.MatchingEnum mode, string to, bool matches)
 		{

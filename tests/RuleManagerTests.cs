@@ -53,19 +53,23 @@ namespace Calbelia.Pen.RuleManager.Tests
 			Assert.False(LRuleManager.IsFirstLaunch);
 
 			File.WriteAllText(RuleConst.RulesXmlFilePath, rules.Replace("Sketches", "Drawings"));
-			LRuleManager.ManageRulesFiles();
 			Assert.Equal("Drawings are saved as pictures", new LRuleManager().Rules[1].Description);
 		}
 
 		[Fact]
-		public void ASetupAfterTheFirstLaunch_MakesItAFirstLaunchAgain()
+		public void ASetupAfterTheFirstLaunch_MakesManageRulesFilesPrepareThemAgain()
 		{
 			new LRuleManager();
+			File.WriteAllText(RuleConst.RulesXmlFilePath, File.ReadAllText(RuleConst.RulesXmlFilePath).Replace("Sketches", "Drawings"));
+
+			LRuleManager.ManageRulesFiles();
+			Assert.Contains("Drawings", File.ReadAllText(RuleConst.RulesXmlFilePath));
 
 			Registry.SetValue(@"HKEY_CURRENT_USER\Software\Calbelia\Pen", "PageSetupDate",
 				DateTime.Now.AddDays(1).ToString(new CultureInfo("en-US")));
-
 			Assert.True(LRuleManager.IsFirstLaunch);
+			LRuleManager.ManageRulesFiles();
+			Assert.Contains("Sketches", File.ReadAllText(RuleConst.RulesXmlFilePath));
 		}
 
 		[Fact]
