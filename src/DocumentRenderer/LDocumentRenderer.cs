@@ -39,7 +39,7 @@ namespace Calbelia.Pen.DocumentRenderer
 
 		/// <summary>
 		/// Saves the page; quality, from 0 to 1, is used by JPEG. EMF is written by hand, since
-		/// GDI+ on every platform cannot record a metafile.
+		/// libgdiplus, the GDI+ that Mono runs on, cannot record a metafile.
 		/// </summary>
 		public void Save(string path, ImageFormat format, float quality)
 		{
