@@ -92,8 +92,8 @@ namespace Calbelia.Pen.RuleManager
 		}
 		
 		/// <summary>
-		/// Enter adds bold with OR and leave removes it with XOR; the pair relies on the link not
-		/// already being bold when the mouse enters.
+		/// Enter adds bold with OR and leave disposes that font and goes back to the inherited one;
+		/// the pair relies on the link not already being bold when the mouse enters.
 		/// </summary>
 		private void OnControlPanelLinkMouseEnter(object sender, EventArgs e)
 		{
@@ -102,7 +102,9 @@ namespace Calbelia.Pen.RuleManager
 
 		private void OnControlPanelLinkMouseLeave(object sender, EventArgs e)
 		{
-			m_cpllLink.Font = new Font(m_cpllLink.Font, m_cpllLink.Font.Style ^ FontStyle.Bold);
+			Font bold = m_cpllLink.Font;
+			m_cpllLink.ResetFont();
+			bold.Dispose();
 		}
 		/// <summary>
 		/// Clearing Icon removes the form's own icon from the title bar.

@@ -26,9 +26,6 @@ namespace Calbelia.Pen.RuleManager
 			bool status = true;
 			if ( IsActive )
 			{
-				// add the action in the history of performed actions
-				UpdateActionHistory( aDocRend, isAuto, Calbelia.Pen.Utils.RuleConst.ActionEnum.EXPORT_JPEG );
-
 				try
 				{
 					// The image is named after the document without its extension. For example,
@@ -43,6 +40,9 @@ namespace Calbelia.Pen.RuleManager
 
 					// A quality of 1.0f requests maximum JPEG quality.
 					aDocRend.Save( filePath, ImageFormat.Jpeg, 1.0f );
+
+					// add the action in the history of performed actions
+					UpdateActionHistory( aDocRend, isAuto, Calbelia.Pen.Utils.RuleConst.ActionEnum.EXPORT_JPEG );
 
 					m_ExecutionStatus = ExecutionStatusEnum.Ok;
 					Message = LResManager.GetString(UIPackage.RuleManagerForm, "OKActionExportJpeg");

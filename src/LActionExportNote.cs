@@ -30,9 +30,6 @@ namespace Calbelia.Pen.RuleManager
 			bool status = true;
 			if ( IsActive )
 			{
-				// add the action in the history of performed actions
-				UpdateActionHistory( aDocRend, isAuto, Calbelia.Pen.Utils.RuleConst.ActionEnum.EXPORT_NOTE );
-
 				try
 				{
                     LApplicationHandlers.ExecuteIntrospection();
@@ -51,6 +48,8 @@ namespace Calbelia.Pen.RuleManager
 						MessageBox.Show(null, LResManager.GetString(UIPackage.RuleManagerForm, "WordNotInstalled"),
 										LResManager.GetString(UIPackage.RuleManagerForm, "EMExecutionActionCaption"), MessageBoxButtons.OK, MessageBoxIcon.Warning );
 					
+					// add the action in the history of performed actions
+					UpdateActionHistory( aDocRend, isAuto, Calbelia.Pen.Utils.RuleConst.ActionEnum.EXPORT_NOTE );
 
 					// update the execution status
 					m_ExecutionStatus = ExecutionStatusEnum.Ok;

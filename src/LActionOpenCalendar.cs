@@ -111,6 +111,7 @@ namespace Calbelia.Pen.RuleManager
 					{
 						CustomMessageBox MsgBox = new CustomMessageBox( CustomMessageBox.MessageBoxType.NLS_NOASSOCIATION );
 						MsgBox.ShowDialog();
+						MsgBox.Dispose();
 					}
 					// update the execution status
 					m_ExecutionStatus = ExecutionStatusEnum.Ok;

@@ -45,6 +45,7 @@ namespace Calbelia.Pen.RuleManager
 					// The key's default value names the client; when it is not set, "-1" is
 					// returned, which matches neither branch and falls through to MAPI.
 					regValue = (string)regKey.GetValue("", "-1");
+					regKey.Close();
 
                     // Installed-application flags are refreshed before each check, so newly
                     // installed or removed clients are seen.

@@ -107,6 +107,7 @@ namespace Calbelia.Pen.RuleManager
 						// Shown when no task application has been associated.
 						CustomMessageBox MsgBox = new CustomMessageBox( CustomMessageBox.MessageBoxType.NLS_NOASSOCIATION );
 						MsgBox.ShowDialog();
+						MsgBox.Dispose();
 					}					
 
 					// update the execution status

@@ -168,11 +168,11 @@ namespace Calbelia.Pen.RuleManager
 
 			if (dlg.ShowDialog() == DialogResult.OK)
 			{
-				string targetExtension = Path.GetExtension(dlg.FileName);
+				string targetExtension = Path.GetExtension(dlg.FileName).ToLowerInvariant();
 				
 				// Filter index 1 is the JPEG entry; any other index is handled as EMF. An
-				// extension that does not match the chosen filter is appended, not replaced, so
-				// "a.emf" saved as JPEG becomes "a.emf.jpg".
+				// extension that does not match the chosen filter, whatever its case, is appended,
+				// not replaced, so "a.emf" saved as JPEG becomes "a.emf.jpg".
 				if(dlg.FilterIndex == 1) // jpeg
 				{
 					if(targetExtension != ".jpg" && targetExtension != ".jpeg")
@@ -188,7 +188,7 @@ namespace Calbelia.Pen.RuleManager
 					}
 				}
 				// The format follows the final extension, so a ".jpeg" name is saved as JPEG.
-				if(Path.GetExtension(dlg.FileName) == ".emf")
+				if(Path.GetExtension(dlg.FileName).ToLowerInvariant() == ".emf")
 				{
 					dr.Save(dlg.FileName, ImageFormat.Emf); 
 				}
@@ -287,8 +287,7 @@ namespace Calbelia.Pen.RuleManager
 			{
 				try
 				{
-					// A failed delete is ignored here, but the copy below then throws because
-					// CopyTo does not overwrite.
+					// A failed delete is ignored here; the copy below overwrites the file.
 					fi.Delete();
 				}
 				// sometimes on NT, because of a dot.Net bug, it cannot remove the file
@@ -297,7 +296,7 @@ namespace Calbelia.Pen.RuleManager
 
             Directory.CreateDirectory(fi.Directory.FullName);
             FileInfo fiSrc = new FileInfo(RuleConst.SourceRulesXmlSchemaFilePath);
-			fiSrc.CopyTo(fi.FullName);
+			fiSrc.CopyTo(fi.FullName, true);
 
 			//========= .xml
 
