@@ -503,8 +503,7 @@ namespace Calbelia.Pen.RuleManager
 				{
 					return (LRule) m_Rules[idx];
 				}
-				ArgumentOutOfRangeException e = new ArgumentOutOfRangeException("Invalid index");
-				throw(e);
+				throw new ArgumentOutOfRangeException("Invalid index");
 			}
 			set 
 			{ 
@@ -518,8 +517,7 @@ namespace Calbelia.Pen.RuleManager
 				}
 				else
 				{
-					ArgumentOutOfRangeException e = new ArgumentOutOfRangeException("Invalid index");
-					throw(e);
+					throw new ArgumentOutOfRangeException("Invalid index");
 				}
 			}
 		}
@@ -561,10 +559,10 @@ namespace Calbelia.Pen.RuleManager
 				}
 			}						
 			// Always returns an array, empty when nothing matches, never null.
-			LRule[] toRcvReply = new LRule[rules.Count];
-			rules.CopyTo(0, toRcvReply, 0, toRcvReply.Length);
+			LRule[] matchingRules = new LRule[rules.Count];
+			rules.CopyTo(0, matchingRules, 0, matchingRules.Length);
 
-			return (LRule[]) toRcvReply;
+			return matchingRules;
 		}
 	}
 }
