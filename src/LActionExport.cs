@@ -39,15 +39,15 @@ namespace Calbelia.Pen.RuleManager
 		{
 			// False is kept when Path is null, empty or invalid, because the constructor or Create
 			// throws.
-			bool DirOps = false;
+			bool created = false;
 			try
 			{
 				DirectoryInfo dirInfo = new DirectoryInfo(Path);
 				dirInfo.Create();
-				DirOps = true;
+				created = true;
 			}
 			catch {}
-			return DirOps;
+			return created;
 		}
 
 		/// <summary>
