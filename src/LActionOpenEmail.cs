@@ -37,14 +37,12 @@ namespace Calbelia.Pen.RuleManager
 				
 				try
 				{
-					string regValue = "";
-					RegistryKey regKey = Registry.ClassesRoot;
 					// This key names the default mail client. If it is absent, regKey is null and
 					// the next line throws, which the catch turns into Nok.
-					regKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Clients\\Mail");
+					RegistryKey regKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Clients\\Mail");
 					// The key's default value names the client; when it is not set, "-1" is
 					// returned, which matches neither branch and falls through to MAPI.
-					regValue = (string)regKey.GetValue("", "-1");
+					string regValue = (string)regKey.GetValue("", "-1");
 					regKey.Close();
 
                     // Installed-application flags are refreshed before each check, so newly
